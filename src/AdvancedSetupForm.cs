@@ -101,7 +101,7 @@ namespace App
         void FormSetupPlayerLoad(object sender, EventArgs e)
         {
             // Owner must be a PlayerForm by Load time.
-            Int32 player_number = ((PlayerForm)Owner).GetPlayerNumber();
+            Int32 player_number = ((PlayerForm)Owner).GetIndex();
             String title = String.Format("Player {0} Advanced Setup", player_number);
             Text = title;
         }

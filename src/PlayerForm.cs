@@ -42,7 +42,7 @@ public class PlayerForm : Form {
     float mFadingIn = 3f;
     float mFadingOut = 3f;
     bool mScheduled;
-    List<int> mEqualizerValues = new List<int> ();
+    List<int> mEqualizerValues = new List<int> (new int[10]);
     EffectChain mEffects = new EffectChain ();
     PendingPlayback mPending = new PendingPlayback ();
     ListViewItem mPrevItem;
@@ -169,6 +169,7 @@ public class PlayerForm : Form {
     // This function loads the list of devices and shows the player.
     public void OpenPlayer () {
         LoadDevices ();
+        Show ();
         mFormAlbumArt.UpdatePlayer (this);
     }
 
@@ -260,6 +261,11 @@ public class PlayerForm : Form {
 
     // This function is triggered when mouse button is pressed over the list view.
     void OnListMouseDown (object sender, MouseEventArgs e) {
+        // A row pressed once with the left button starts a row move, which a drop on a row ends.
+        mMovedSrcItem = playlistView.GetItemAt (e.X, e.Y);
+        if (mMovedSrcItem != null && e.Button == MouseButtons.Left && e.Clicks == 1) {
+            playlistView.DoDragDrop (sListViewGuid, DragDropEffects.Move);
+        }
     }
 
     // This function moves the track of the source item to the place of the destination item.
