@@ -262,8 +262,9 @@ public class PlayerForm : Form {
     // This function is triggered when mouse button is pressed over the list view.
     void OnListMouseDown (object sender, MouseEventArgs e) {
         // A row pressed once with the left button starts a row move, which a drop on a row ends.
-        mMovedSrcItem = playlistView.GetItemAt (e.X, e.Y);
-        if (mMovedSrcItem != null && e.Button == MouseButtons.Left && e.Clicks == 1) {
+        ListViewItem item = playlistView.GetItemAt (e.X, e.Y);
+        if (item != null && e.Button == MouseButtons.Left && e.Clicks == 1) {
+            mMovedSrcItem = item;
             playlistView.DoDragDrop (sListViewGuid, DragDropEffects.Move);
         }
     }
@@ -506,20 +507,20 @@ public class PlayerForm : Form {
             mPlayList.GetAddedTracks().Clear(); 
             Cursor oldCursor = this.Cursor;
             this.Cursor = Cursors.WaitCursor;
-            // The name is lowered so the extension checks match any case. The lowered path is also
-            // what gets loaded.
+            // The name is lowered so the extension checks match any case. The list is loaded from
+            // the name as chosen, since a lowered path names no file where case matters.
             string fileName = fileDlg.FileName.ToLower();
             List<string> playList = new List<string>();
             if (fileName.EndsWith(".m3u")) {
                 M3uReader m3u = new M3uReader();
-                if (m3u.Load(fileName)) {
+                if (m3u.Load(fileDlg.FileName)) {
                     playList = m3u.GetFiles();
                 }
             }
             // A file that matches neither extension leaves playList empty, and nothing is added.
             if (fileName.EndsWith(".wpl")) {
                 WplReader wpl = new WplReader();
-                if (wpl.Load(fileName)) {
+                if (wpl.Load(fileDlg.FileName)) {
                     playList = wpl.GetFiles();
                 }
             }
