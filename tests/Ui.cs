@@ -20,10 +20,15 @@ static class Ui {
     public static string NewDataFolder () {
         string dir = Path.Combine (Path.GetTempPath (), "apptest-" + Guid.NewGuid ().ToString ("N"));
         Environment.SetEnvironmentVariable ("XDG_CONFIG_HOME", dir);
+        Forget ();
+        return FormatHelper.GetDataDirectory ();
+    }
+
+    // Forgets what the singletons read, as a new start of the program does.
+    public static void Forget () {
         typeof (SettingsStore).GetField ("sValues", Any).SetValue (null, null);
         typeof (DeviceRegistry).GetField ("sInstance", Any).SetValue (null, null);
         typeof (ScheduleService).GetField ("sInstance", Any).SetValue (null, null);
-        return FormatHelper.GetDataDirectory ();
     }
 
     // Writes a 16-bit PCM WAV of a sine tone at the given peak (0 to 1).
@@ -117,18 +122,43 @@ static class Ui {
         Call (player, "OnListDragDrop", view, e);
     }
 
-    // Answers the next modal dialog: types the text into its name box, if given, and presses its
-    // Open, Save or OK button. Returns the texts that the dialog showed.
-    public static List<string> Answer (string text) {
-        List<string> shown = new List<string> ();
+    static Exception sDialogError;
+
+    // Runs the action on the next modal dialog once it shows; a failing action closes the dialog.
+    public static void OnDialog (Action<Form> action) {
         System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer ();
         timer.Interval = 50;
         timer.Tick += delegate {
             Form dialog = Application.OpenForms.Cast<Form> ().FirstOrDefault (f => f.Modal);
-            if (dialog == null) {
-                return;
+            if (dialog != null) {
+                timer.Stop ();
+                try {
+                    action (dialog);
+                }
+                catch (Exception e) {
+                    sDialogError = e;
+                    dialog.Close ();
+                }
             }
-            timer.Stop ();
+        };
+        timer.Start ();
+    }
+
+    // Clicks the item that opens a modal dialog, runs the action in it and throws what it threw.
+    public static void Open (ToolStripItem item, Action<Form> action) {
+        sDialogError = null;
+        OnDialog (action);
+        item.PerformClick ();
+        if (sDialogError != null) {
+            throw new Exception ("In the dialog", sDialogError);
+        }
+    }
+
+    // Answers the next modal dialog: types the text into its name box, if given, and presses its
+    // Open, Save or OK button. Returns the texts that the dialog showed.
+    public static List<string> Answer (string text) {
+        List<string> shown = new List<string> ();
+        OnDialog (dialog => {
             shown.Add (dialog.Text);
             FieldInfo message = dialog.GetType ().GetField ("msgbox_text", Any);
             if (message != null) {
@@ -138,16 +168,14 @@ static class Ui {
             if (name != null && text != null) {
                 name.Text = text;
             }
-            Button button = All (dialog).OfType<Button> ().FirstOrDefault (b => b.Text == "Open" || b.Text == "Save" || b.Text == "OK");
-            if (button != null) {
-                button.PerformClick ();
-            }
-            else {
-                dialog.Close ();
-            }
-        };
-        timer.Start ();
+            Press (dialog, "Open", "Save", "OK");
+        });
         return shown;
+    }
+
+    // Presses the first button of the form whose text is one of those given.
+    public static void Press (Form form, params string[] texts) {
+        All (form).OfType<Button> ().First (b => texts.Contains (b.Text)).PerformClick ();
     }
 
     static IEnumerable<Control> All (Control root) {
