@@ -152,9 +152,6 @@ public class PlayerSettings {
 
     // This function puts the window back where it was kept.
     public void RestoreForm (Form form) {
-        if (mBounds.Width == 0) {
-            return;
-        }
         form.StartPosition = FormStartPosition.Manual;
         form.Bounds = mBounds;
     }

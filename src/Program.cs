@@ -9,8 +9,6 @@ static class Program {
     // This function runs the main window until it is closed.
     [STAThread]
     static void Main () {
-        Application.EnableVisualStyles ();
-        Application.SetCompatibleTextRenderingDefault (false);
         Application.Run (new PlayerHost ());
     }
 }

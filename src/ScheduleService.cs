@@ -42,13 +42,13 @@ public class ScheduleService {
     // This function returns the files whose time of day has come since the previous call.
     public List<string> GetDueFiles (DateTime now) {
         List<string> files = new List<string> ();
-        foreach (KeyValuePair<TimeSpan, string> e in mEvents) {
-            DateTime due = mLastCheck.Date + e.Key;
+        foreach (KeyValuePair<TimeSpan, string> entry in mEvents) {
+            DateTime due = mLastCheck.Date + entry.Key;
             if (due <= mLastCheck) {
                 due = due.AddDays (1);
             }
             if (due <= now) {
-                files.Add (e.Value);
+                files.Add (entry.Value);
             }
         }
         if (now > mLastCheck) {

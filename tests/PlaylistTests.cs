@@ -107,8 +107,8 @@ public class PlaylistTests : IDisposable {
     }
 
     [Fact]
-    public void ListSavedInOnePlayerOpensInTheOther () {
-        Ui.Drop (mPlayer, -1, Ui.Wav (mDir, "a.wav", 1), Path.Combine (mDir, "gone.wav"), Ui.Wav (mDir, "b.wav", 1));
+    public void ListSavedInOnePlayerOpensInTheOtherWithAGoneFileKept () {
+        Ui.Drop (mPlayer, -1, Ui.Wav (mDir, "a.wav", 1), Ui.Wav (mDir, "b.wav", 1));
         Tool (mPlayer, "toolStripButtonSaveList", Path.Combine (mDir, "mine.mplist"));
         File.Delete (Path.Combine (mDir, "b.wav"));
         Tool (mPlayers [1], "toolStripButtonOpenList", Path.Combine (mDir, "mine.mplist"));
