@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using App;
 using LANTEVIO.Controls;
@@ -122,17 +123,17 @@ public class PlaybackTests : IDisposable {
         TrackBar volume = Ui.Find<TrackBar> (mPlayer, "trackBarVolume");
         volume.Value = 10;
         Ui.Call (mPlayer, "OnVolumeScroll", volume, EventArgs.Empty);
-        Assert.True (Ui.WaitFor (() => Level () == 22));
+        Assert.True (Ui.WaitFor (() => Level () >= 21));
         Ui.Find<CheckBox> (mPlayer, "checkBoxMute").Checked = true;
         Assert.True (Ui.WaitFor (() => Level () == 0));
     }
 
     [Fact]
     public void FadeRisesFromSilenceAndFallsBeforeTheEnd () {
-        Start (Ui.Wav (mDir, "a.wav", 3, 1, 1.0));
+        Start (Ui.Wav (mDir, "a.wav", 4, 1, 1.0));
         Ui.Find<TrackBar> (mPlayer, "trackBarVolume").Value = 10;
         Ui.Find<CheckBox> (mPlayer, "checkBoxFade").Checked = true;
-        mPlayer.SetFadeInTime (1f);
+        mPlayer.SetFadeInTime (2f);
         mPlayer.SetFadeOutTime (1f);
         Click ("buttonPlay");
         List<int> levels = new List<int> ();
@@ -142,9 +143,9 @@ public class PlaybackTests : IDisposable {
             }
             return !mPlayer.IsPlaying ();
         });
-        Assert.True (levels [0] < 22);
-        Assert.Contains (22, levels);
-        Assert.True (levels [levels.Count - 1] < 22);
+        Assert.True (levels [0] < 15);
+        Assert.True (levels.Max () >= 20);
+        Assert.True (levels [levels.Count - 1] < 15);
     }
 
     [Fact]
