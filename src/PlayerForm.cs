@@ -306,7 +306,9 @@ public class PlayerForm : Form {
                 prop.GetFileName(),
                 prop.GetArtist(),
                 prop.GetAlbum());
-            Point mousePos = new Point(e.X, e.Y);
+            // The tip stands below the pointer and clear of it, so that a click where the pointer
+            // rests reaches the row and not the tip.
+            Point mousePos = new Point(e.X, e.Y + SystemInformation.CursorSize.Height);
             mToolTip.Show(info, playlistView, mousePos, 5000);
         }
         if (item == null) {

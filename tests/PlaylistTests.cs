@@ -153,6 +153,7 @@ public class PlaylistTests : IDisposable {
         Ui.Call (mPlayer, "OnListMouseMove", view, new MouseEventArgs (MouseButtons.None, 0, row.X, row.Y, 0));
         Assert.True (tip.Visible);
         Assert.Equal ("File: a.wav\nArtist: \nAlbum: ", tip.Text);
+        Assert.True (tip.Top >= view.PointToScreen (row).Y + SystemInformation.CursorSize.Height);
         ((ToolStripMenuItem)view.ContextMenuStrip.Items [0]).PerformClick ();
         Assert.False (tip.Visible);
         row = view.Items [1].Bounds.Location + new Size (5, 2);
