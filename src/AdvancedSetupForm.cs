@@ -108,9 +108,14 @@ namespace App
 
         private void EqualizerValueChanged(object sender, EventArgs e)
         {
-            // Indexing assumes the player's list already holds ten entries.
             if (ALLOW == true) return;
             PlayerForm player = (PlayerForm)Owner;
+            // A player holding fewer than ten bands gets the missing ones at 0, as the sliders
+            // show them.
+            while (player.GetEqualizerValues().Count < 10)
+            {
+                player.GetEqualizerValues().Add(0);
+            }
             if (sender == colorSlider1) 
             {
                 player.GetEqualizerValues()[0] = -colorSlider1.Value;

@@ -156,13 +156,14 @@ public class PlayerForm : Form {
         long startPos = NativeAudio.SecondsToBytes (handle, start);
         uint fadeTime = (uint)(seconds * 1000d);
         // This unmanaged block carries the fade length to FadeOutSync, which frees it. If SetSync
-        // returns 0, nothing frees the block here.
+        // returns 0, it is freed here.
         IntPtr user = Marshal.AllocHGlobal (Marshal.SizeOf (typeof(uint)));
         Marshal.StructureToPtr (fadeTime, user, false);
         if (NativeAudio.SetSync (handle, 0, (ulong)startPos, mFadeOutSync, user) != 0) {
             Console.WriteLine ("FadeOut Position Synchronized OK");
             return true;
         }
+        Marshal.FreeHGlobal (user);
         return false;
     }
 
@@ -751,7 +752,7 @@ public class PlayerForm : Form {
                     }
                 }
             }
-            if (comboBoxDevices.SelectedIndex == -1) {
+            if (comboBoxDevices.SelectedIndex == -1 && comboBoxDevices.Items.Count != 0) {
                 comboBoxDevices.SelectedIndex = 0;
             }
         }

@@ -197,6 +197,9 @@ public class PlaybackTests : IDisposable {
         Ui.Set (mPlayer, "mSinkInfo", new AudioDevice (0, "Renamed card", true, false));
         Ui.Call (mPlayer, "LoadDevices");
         Assert.Equal (0, devices.SelectedIndex);
+        DeviceRegistry.GetInstance ().GetDevices ().Clear ();
+        Ui.Call (mPlayer, "LoadDevices");
+        Assert.Equal (-1, devices.SelectedIndex);
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using App;
 using VideoEditor;
@@ -75,6 +76,12 @@ public class SetupTests : IDisposable {
         for (int n = 0; n < 10; n++) {
             mPlayer.GetEqualizerValues () [n] = n - 5;
         }
+        Setup (dialog => {
+            Ui.Press (dialog, "Reset");
+            dialog.Close ();
+        });
+        Assert.Equal (new int[10], mPlayer.GetEqualizerValues ());
+        mPlayer.SetEqualizerValues (new List<int> { 4, 4, 4 });
         Setup (dialog => {
             Ui.Press (dialog, "Reset");
             dialog.Close ();
