@@ -9,13 +9,13 @@ namespace App
         /// <summary>
         /// While true, slider changes only move the thumbs and are not pushed to the owning player.
         /// </summary>
-        bool ALLOW;
+        bool initializing;
 
         public AdvancedSetupForm(PlayerForm player)
         {
             // Set before the sliders are filled, so their ValueChanged events return early while
             // Owner is still unset.
-            ALLOW = true;
+            initializing = true;
             InitializeComponent();
             try
             {
@@ -43,7 +43,7 @@ namespace App
                 checkBoxPlayEvents.Checked = player.IsScheduled();
             }
             catch (Exception) { }
-            ALLOW = false;
+            initializing = false;
         }
 
         void Apply()
@@ -101,14 +101,12 @@ namespace App
         void FormSetupPlayerLoad(object sender, EventArgs e)
         {
             // Owner must be a PlayerForm by Load time.
-            Int32 player_number = ((PlayerForm)Owner).GetIndex();
-            String title = String.Format("Player {0} Advanced Setup", player_number);
-            Text = title;
+            Text = String.Format("Player {0} Advanced Setup", ((PlayerForm)Owner).GetIndex());
         }
 
         private void EqualizerValueChanged(object sender, EventArgs e)
         {
-            if (ALLOW == true) return;
+            if (initializing) return;
             PlayerForm player = (PlayerForm)Owner;
             // A player holding fewer than ten bands gets the missing ones at 0, as the sliders
             // show them.
