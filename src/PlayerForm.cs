@@ -37,7 +37,7 @@ public class PlayerForm : Form {
     PlaylistFile mPlayList = new PlaylistFile ();
     string mLoadedPlaylist = "";
     int mTimerTicks;
-    PlayerHost mFormAlbumArt;
+    PlayerHost mHost;
     LevelReader mLevelMeter = new LevelReader ();
     float mFadingIn = 3f;
     float mFadingOut = 3f;
@@ -103,7 +103,7 @@ public class PlayerForm : Form {
         this.Text = text;
         mIndex = index;
         mPrefName = "form.player" + index.ToString();
-        mFormAlbumArt = host;
+        mHost = host;
         // The callback delegate is kept in a field so it stays reachable as long as native code
         // may call it. A temporary delegate could be collected while the sync is still set.
         mFadeOutSync = new NativeAudio.SyncProc (FadeOutSync);
@@ -171,28 +171,28 @@ public class PlayerForm : Form {
     public void OpenPlayer () {
         LoadDevices ();
         Show ();
-        mFormAlbumArt.UpdatePlayer (this);
+        mHost.UpdatePlayer (this);
     }
 
     // This function puts dropped files into play list.
-    void OnListDragDrop( object _sender, DragEventArgs _e )
+    void OnListDragDrop( object sender, DragEventArgs e )
     {
         // Drop coordinates arrive in screen space and must be converted before the hit test. A
         // drop below the last row leaves index at -1, which means append.
-        Point pt = new Point(_e.X, _e.Y);
+        Point pt = new Point(e.X, e.Y);
         pt = playlistView.PointToClient (pt);
         ListViewItem item = playlistView.GetItemAt (pt.X, pt.Y);
         int index = -1;
         if (item != null) {
             index = item.Index;
         }
-        if ( _e.Data.GetDataPresent( DataFormats.Text ) )
+        if ( e.Data.GetDataPresent( DataFormats.Text ) )
         {
             // A row move needs a target row. Dropping a moved row on empty space does nothing.
             if (item == null) {
                 return;
             }
-            string format = ( string )_e.Data.GetData( typeof( string ) ) ;
+            string format = ( string )e.Data.GetData( typeof( string ) ) ;
             if( format != sListViewGuid ) {
                 return;
             }
@@ -204,9 +204,9 @@ public class PlayerForm : Form {
             MoveItem(mMovedSrcItem, item);
             mMovedSrcItem = null;
         }
-        if( _e.Data.GetDataPresent( DataFormats.FileDrop ) )
+        if( e.Data.GetDataPresent( DataFormats.FileDrop ) )
         {
-            string[] fileNames = ( string[] )_e.Data.GetData( DataFormats.FileDrop );
+            string[] fileNames = ( string[] )e.Data.GetData( DataFormats.FileDrop );
             // The playlist collects newly accepted tracks in this list. It is cleared first so
             // only this drop's tracks are shown.
             mPlayList.GetAddedTracks().Clear(); 
@@ -688,7 +688,7 @@ public class PlayerForm : Form {
     void OnDeviceChanged (object sender, EventArgs e) {
         // This only records the choice. The device is used when the next stream is created.
         mSinkInfo = (AudioDevice)comboBoxDevices.SelectedItem;
-        mFormAlbumArt.UpdatePlayer (this);
+        mHost.UpdatePlayer (this);
     }
 
     // This helper function finds the item in the list view, containing specified media properties.
@@ -835,12 +835,12 @@ public class PlayerForm : Form {
         // With no saved path, the list file is named after the player key, so each player has its
         // own file, for example "form.player2.mplist" in the data folder.
         if (mLoadedPlaylist.Length == 0) {
-            string mixDir = FormatHelper.GetDataDirectory();
-            if (mixDir.Length == 0) {
+            string dataDir = FormatHelper.GetDataDirectory();
+            if (dataDir.Length == 0) {
                 mLoadedPlaylist = mPrefName + ".mplist";
             }
             else {
-                mLoadedPlaylist = mixDir + "\\" + mPrefName + ".mplist";
+                mLoadedPlaylist = dataDir + "\\" + mPrefName + ".mplist";
             }
         }
         if (!File.Exists(mLoadedPlaylist)) {
@@ -895,8 +895,7 @@ public class PlayerForm : Form {
             item.BackColor = Color.FromArgb(239, 239, 239);
         }
         // Insertion shifts every following row by one, so their stripes are recomputed.
-        int n = item.Index + 1;
-        for (int i = n; i < playlistView.Items.Count; i++) {
+        for (int i = item.Index + 1; i < playlistView.Items.Count; i++) {
             ListViewItem it = playlistView.Items[i];
             if (it.Index % 2 == 0) {
                 it.BackColor = Color.FromArgb(239, 239, 239);
@@ -911,12 +910,12 @@ public class PlayerForm : Form {
     void SavePlaylist() {
         // The same default name rule as LoadPlaylist is used, but mLoadedPlaylist is not set here.
         if (mLoadedPlaylist.Length == 0) {
-            string mixDir = FormatHelper.GetDataDirectory();
-            if (mixDir.Length == 0) {
+            string dataDir = FormatHelper.GetDataDirectory();
+            if (dataDir.Length == 0) {
                 mPlayList.Save(mPrefName + ".mplist");
             }
             else {
-                mPlayList.Save(mixDir + "\\" + mPrefName + ".mplist");
+                mPlayList.Save(dataDir + "\\" + mPrefName + ".mplist");
             }
         }
         else {
@@ -981,8 +980,7 @@ public class PlayerForm : Form {
         uint device = (uint)sink.GetDeviceIndex ();
         if (NativeAudio.SetDevice (device)) {
             mSinkInfo = sink;
-            float volume = 1f;
-            NativeAudio.SetVolume (volume);
+            NativeAudio.SetVolume (1f);
         }
     }
 
@@ -1070,8 +1068,8 @@ public class PlayerForm : Form {
             buttonPlay.Image = imageList.Images [1];
             buttonStop.Enabled = true;
             comboBoxDevices.Enabled = false;
-            mFormAlbumArt.UpdatePlayer (this);
-            mFormAlbumArt.OnPlaybackStarted (this);
+            mHost.UpdatePlayer (this);
+            mHost.OnPlaybackStarted (this);
             ListViewItem item = FindItem (mCurMedia);
             if (item != null) {
                 // The row's current stripe color is saved so that Stop can restore it.
@@ -1091,12 +1089,12 @@ public class PlayerForm : Form {
         if (mAudioPlayer == 0) {
             return;
         }
-        bool bStoped = false;
+        bool stopped = false;
         // The UI is reset only when the stop succeeds. The stream is freed only after a successful
         // stop, and the state is cleared only after a successful free. Otherwise mAudioPlayer
         // still holds the handle.
         if (NativeAudio.Stop (mAudioPlayer)) {
-            bStoped = true;
+            stopped = true;
             buttonPlay.Image = imageList.Images [0];
             buttonStop.Enabled = false;
             comboBoxDevices.Enabled = true;
@@ -1117,15 +1115,15 @@ public class PlayerForm : Form {
             if (item != null) {
                 item.BackColor = mPrevColor;
             }
-            mFormAlbumArt.OnPlaybackStopped (this);
+            mHost.OnPlaybackStopped (this);
         }
-        if (bStoped && NativeAudio.FreeStream (mAudioPlayer)) {
+        if (stopped && NativeAudio.FreeStream (mAudioPlayer)) {
             mAudioPlayer = 0;
             mMediaLength = 0;
             mMediaPosition = 0;
             mPaused = false;
             mSinkInfo.UnregisterPlayer (this);
-            mFormAlbumArt.UpdatePlayer (this);
+            mHost.UpdatePlayer (this);
         }
     }
 
@@ -1414,8 +1412,8 @@ public class PlayerForm : Form {
     }
 
     // This helper function sets the fade out time.
-    public void SetFadeOutTime (float setpoint) {
-        mFadingOut = setpoint;
+    public void SetFadeOutTime (float value) {
+        mFadingOut = value;
     }
 
     // This helper function returns true if the scheduled playback is enabled.
@@ -1434,11 +1432,11 @@ public class PlayerForm : Form {
     }
 
     // This helper function sets the equalizer values.
-    public void SetEqualizerValues (List<int> setpoint) {
-        mEqualizerValues = setpoint;
+    public void SetEqualizerValues (List<int> value) {
+        mEqualizerValues = value;
     }
 
-    // This function is the destructor for form FormPlayer.
+    // This function is the destructor for form PlayerForm.
     ~PlayerForm () {
     }
 
